@@ -1,0 +1,37 @@
+using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
+using UnityEngine;
+
+/// <summary>
+/// Sits on GameData, which lives across scenes. It loads the saved data when the game starts and
+/// writes it back on request.
+/// </summary>
+public class MainMenu_controller : MonoBehaviour
+{
+    public SuperSailorRunDatabase gameInfo;
+
+    void Awake()
+    {
+        DontDestroyOnLoad(gameObject);
+        // The same path that Camera_controller writes, so every save and this load meet on one file.
+        if (File.Exists(Application.persistentDataPath + "playerinfo.dat"))
+        {
+            BinaryFormatter binary = new BinaryFormatter();
+            FileStream the = File.OpenRead(Application.persistentDataPath + "playerinfo.dat");
+            gameInfo = (SuperSailorRunDatabase)binary.Deserialize(the);
+            the.Close();
+        }
+        else
+        {
+            gameInfo = new SuperSailorRunDatabase();
+        }
+    }
+
+    public void serializeFile(string fileName)
+    {
+        BinaryFormatter binary = new BinaryFormatter();
+        FileStream the = File.Create(Application.persistentDataPath + fileName);
+        binary.Serialize(the, gameInfo);
+        the.Close();
+    }
+}
