@@ -23,7 +23,7 @@ public static class Scenes
     public static void RegisterAssets()
     {
         GameObject pearlText = Make("PearlText");
-        Ui<Text>("text", pearlText.transform);
+        Ui<Text>("text", pearlText.transform).text = "+1";
         Resources.Register("ParticlePrefab/PearlText", pearlText);
         foreach (string name in new[] { "PearlRing", "PearlRingMedio", "PearlParticle", "BeerParticle", "BeerParticleRun", "Fulmine" })
         {
@@ -151,6 +151,7 @@ public static class Scenes
     {
         Rigidbody2D body = sailor.AddComponent<Rigidbody2D>();
         body.gravityScale = 4.1f;
+        body.mass = 0.75f;
         sailor.AddComponent<BoxCollider2D>();
         sailor.AddComponent<SpriteRenderer>();
         sailor.AddComponent<_2dxFX_BurningFX>().enabled = false;

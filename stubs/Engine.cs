@@ -20,8 +20,7 @@ namespace UnityEngine
             GameObject.live.Clear();
             invokes.Clear();
             coroutines.Clear();
-            SceneManager.scenes.Clear();
-            SceneManager.active = null;
+            SceneManager.Reset();
             PlayerPrefs.DeleteAll();
             Resources.assets.Clear();
             Input.pressed.Clear();

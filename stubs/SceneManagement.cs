@@ -37,6 +37,13 @@ namespace UnityEngine.SceneManagement
 
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
 
+        internal static void Reset()
+        {
+            scenes.Clear();
+            active = null;
+            sceneLoaded = null;
+        }
+
         public static int sceneCount => scenes.Count;
 
         public static Scene GetSceneAt(int index) => scenes[index];
