@@ -42,7 +42,14 @@ public class Host
         string line;
         while ((line = Console.ReadLine()) != null)
         {
-            host.Run(line);
+            try
+            {
+                host.Run(line);
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("cannot do '" + line + "' here: " + e.Message);
+            }
         }
     }
 
@@ -129,11 +136,12 @@ public class Host
         }
         floor.transform.position = new Vector3(sailor.transform.position.x, floor.transform.position.y, 0);
         Rigidbody2D body = sailor.GetComponent<Rigidbody2D>();
-        foreach (BoxCollider2D platform in GameObject.Find("Floor").scene.GetRootGameObjects().Where(g => g.tag == "platform").Select(g => g.GetComponent<BoxCollider2D>()))
+        foreach (BoxCollider2D platform in new[] { floor, GameObject.Find("WalkOnWater") }.Select(g => g.GetComponent<BoxCollider2D>()))
         {
             float top = platform.transform.position.y + platform.offset.y + platform.bounds.extents.y;
             float feet = sailor.transform.position.y;
-            if (platform.enabled && sailor.GetComponent<BoxCollider2D>().enabled && feet <= top && feet > top - 1f && body.velocity.y <= 0)
+            bool cameDown = feet <= top && feet - body.velocity.y * Time.deltaTime >= top - 0.01f && body.velocity.y <= 0;
+            if (platform.enabled && sailor.GetComponent<BoxCollider2D>().enabled && cameDown)
             {
                 sailor.transform.position = new Vector3(sailor.transform.position.x, top, 0);
                 body.velocity.y = 0;

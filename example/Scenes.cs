@@ -78,7 +78,10 @@ public static class Scenes
         reward.rewardButton = Button("rewardButton", ui, reward.GetReward);
         reward.chestReady = Ui<Image>("chestReady", ui, 100, 100);
         reward.chestSfondo = Ui<Image>("chestSfondo", ui, 100, 100);
+        reward.chestReady.gameObject.SetActive(false);
+        reward.chestSfondo.gameObject.SetActive(false);
         reward.displayText = Ui<Text>("displayText", ui);
+        reward.displayText.text = "NEXT TREASURE IN:";
         reward.timerTextUI = Ui<Text>("timerTextUI", ui);
         Button("resetTime", ui, reward.ResetTime);
         reward.rewardContainer = Make("rewardContainer", ui);

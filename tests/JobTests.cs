@@ -128,10 +128,7 @@ public class JobTests
     {
         PlayerPrefs.SetInt("killFish", 2);
         play.StartRun();
-        for (int i = 0; i < 10; i++)
-        {
-            play.Do("touch pearl");
-        }
+        play.Do(Enumerable.Repeat("touch pearl", 10).ToArray());
         play.Do("touch beer", "touch enemy pescePiccolo", "wait 0.1");
         Assert.Equal("done", PlayerPrefs.GetString("pearlCollected"));
         Assert.Equal("done", PlayerPrefs.GetString("killFish"));
@@ -221,10 +218,7 @@ public class JobTests
     public void TheEndScreenPaysADoneMissionCountingUpThenSwapsItAndGoesToGameOver()
     {
         play.StartRun();
-        for (int i = 0; i < 10; i++)
-        {
-            play.Do("touch pearl");
-        }
+        play.Do(Enumerable.Repeat("touch pearl", 10).ToArray());
         play.Do("floor off", "wait 2.5");
         Assert.Equal("Achievement", Play.Scene);
         Assert.Equal("COLLECT 10 PEARLS IN ONE RUN", Play.Text("mission2Name"));
