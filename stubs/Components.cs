@@ -76,7 +76,7 @@ namespace UnityEngine
 
         public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
 
-        public Bounds bounds => new Bounds { center = transform.position + (Vector3)offset, extents = Size * 0.5f };
+        public Bounds bounds => new Bounds { extents = Size * 0.5f };
 
         protected virtual Vector2 Size => Vector2.zero;
     }

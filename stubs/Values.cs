@@ -99,7 +99,6 @@ namespace UnityEngine
 
     public struct Bounds
     {
-        public Vector3 center;
         public Vector3 extents;
     }
 
