@@ -37,7 +37,7 @@ namespace UnityEngine
             Time.time += Time.deltaTime;
             foreach (MonoBehaviour script in Running())
             {
-                if (!script.started && !script.gameObject.destroyed)
+                if (!script.started)
                 {
                     script.started = true;
                     script.Call("Start");

@@ -128,7 +128,7 @@ namespace UnityEngine
 
         internal GameObject Clone(string cloneName, Transform parent)
         {
-            GameObject copy = new GameObject(cloneName) { tag = tag };
+            GameObject copy = new GameObject(cloneName) { tag = tag, activeSelf = activeSelf };
             copy.transform.parent = parent;
             copy.transform.localScale = transform.localScale;
             foreach (Component component in components.Skip(1))
@@ -144,7 +144,6 @@ namespace UnityEngine
             {
                 child.gameObject.Clone(child.name, copy.transform).transform.localPosition = child.localPosition;
             }
-            copy.SetActive(activeSelf);
             return copy;
         }
 
