@@ -21,8 +21,7 @@ public class Host
     /// <summary>The save file lands at dataPath + "playerinfo.dat".</summary>
     public Host(string dataPath)
     {
-        Engine.Reset();
-        Application.persistentDataPath = dataPath;
+        Engine.Reset(dataPath);
         Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(dataPath + "playerinfo.dat")));
         Scenes.RegisterAssets();
         new GameObject("GameData").AddComponent<MainMenu_controller>();

@@ -29,6 +29,7 @@ public class AchievementManager : MonoBehaviour
     void Awake()
     {
         DontDestroyOnLoad(gameObject);
+        // A mission's name differs from its counter's key, as PlayerPrefs holds one value a key.
         achievements = new List<Achievement>
         {
             new Achievement("distance100", "distance", "Run 100 m in one run", "single", "distance", 100, 10),
@@ -36,19 +37,19 @@ public class AchievementManager : MonoBehaviour
             new Achievement("distance300", "distance", "Run 300 m in one run", "single", "distance", 300, 30),
             new Achievement("distance2000", "distance", "Run 2000 m in total", "cumulative", "distance", 2000, 40),
             new Achievement("distance600", "distance", "Run 600 m in one run", "single", "distance", 600, 50),
-            new Achievement("killFish", "kill", "Kill 3 fish", "cumulative", "killFish", 3, 15),
-            new Achievement("perfectFish", "touch", "Pass close to 3 fish in one run", "single", "perfectFish", 3, 15),
-            new Achievement("killUrchins", "kill", "Kill 3 sea urchins", "cumulative", "killUrchins", 3, 20),
-            new Achievement("perfectShark", "touch", "Pass close to 2 sharks in one run", "single", "perfectShark", 2, 20),
-            new Achievement("killShark", "kill", "Kill 2 sharks", "cumulative", "killShark", 2, 25),
-            new Achievement("perfectTonno", "touch", "Pass close to 5 tunas", "cumulative", "perfectTonno", 5, 25),
-            new Achievement("killPiranha", "kill", "Kill 3 piranhas in one run", "single", "killPiranha", 3, 30),
-            new Achievement("perfectTentacolo", "touch", "Pass close to 5 tentacles", "cumulative", "perfectTentacolo", 5, 30),
-            new Achievement("pearlCollected", "collect", "Collect 10 pearls in one run", "single", "pearlCollected", 10, 10),
-            new Achievement("chestCollected", "collect", "Open 3 pearl chests", "cumulative", "chestCollected", 3, 20),
-            new Achievement("beerCollected", "collect", "Drink 2 beers", "cumulative", "beerCollected", 2, 20),
-            new Achievement("bootsCollected", "collect", "Get 2 water boots in one run", "single", "bootsCollected", 2, 25),
-            new Achievement("levitateCollected", "collect", "Get 3 levitations", "cumulative", "levitateCollected", 3, 25),
+            new Achievement("killFish3", "kill", "Kill 3 fish", "cumulative", "killFish", 3, 15),
+            new Achievement("perfectFish3", "touch", "Pass close to 3 fish in one run", "single", "perfectFish", 3, 15),
+            new Achievement("killUrchins3", "kill", "Kill 3 sea urchins", "cumulative", "killUrchins", 3, 20),
+            new Achievement("perfectShark2", "touch", "Pass close to 2 sharks in one run", "single", "perfectShark", 2, 20),
+            new Achievement("killShark2", "kill", "Kill 2 sharks", "cumulative", "killShark", 2, 25),
+            new Achievement("perfectTonno5", "touch", "Pass close to 5 tunas", "cumulative", "perfectTonno", 5, 25),
+            new Achievement("killPiranha3", "kill", "Kill 3 piranhas in one run", "single", "killPiranha", 3, 30),
+            new Achievement("perfectTentacolo5", "touch", "Pass close to 5 tentacles", "cumulative", "perfectTentacolo", 5, 30),
+            new Achievement("pearl10", "collect", "Collect 10 pearls in one run", "single", "pearlCollected", 10, 10),
+            new Achievement("chest3", "collect", "Open 3 pearl chests", "cumulative", "chestCollected", 3, 20),
+            new Achievement("beer2", "collect", "Drink 2 beers", "cumulative", "beerCollected", 2, 20),
+            new Achievement("boots2", "collect", "Get 2 water boots in one run", "single", "bootsCollected", 2, 25),
+            new Achievement("levitate3", "collect", "Get 3 levitations", "cumulative", "levitateCollected", 3, 25),
             new Achievement("pearl200", "collect", "Collect 200 pearls in total", "cumulative", "pearlCollected", 200, 50),
             // Stands in a slot whose missions are all done; nothing counts its PlayerPrefs key.
             new Achievement("AchievementCompleted", "completed", "All missions completed", "cumulative", "AchievementCompleted", 1, 0)

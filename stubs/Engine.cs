@@ -4,7 +4,9 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Text.Json;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -14,14 +16,18 @@ namespace UnityEngine
         internal static readonly List<(MonoBehaviour target, string method, float due)> invokes = new List<(MonoBehaviour, string, float)>();
         internal static readonly List<(MonoBehaviour owner, IEnumerator routine)> coroutines = new List<(MonoBehaviour, IEnumerator)>();
 
-        /// <summary>Clears every object, scene, pending call, saved preference and registered asset.</summary>
-        public static void Reset()
+        /// <summary>
+        /// Clears every object, scene, pending call and registered asset, and reads the preferences
+        /// saved in the data folder.
+        /// </summary>
+        public static void Reset(string dataPath)
         {
             GameObject.live.Clear();
             invokes.Clear();
             coroutines.Clear();
             SceneManager.Reset();
-            PlayerPrefs.DeleteAll();
+            Application.persistentDataPath = dataPath;
+            PlayerPrefs.Load();
             Resources.assets.Clear();
             Input.pressed.Clear();
             Time.timeScale = 1;
@@ -125,21 +131,34 @@ namespace UnityEngine
         public static void Log(object message) => Console.WriteLine(message);
     }
 
-    /// <summary>Kept in memory for the life of the program.</summary>
+    /// <summary>Kept in a file in the data folder, written at each change.</summary>
     public static class PlayerPrefs
     {
-        private static readonly Dictionary<string, int> ints = new Dictionary<string, int>();
-        private static readonly Dictionary<string, string> strings = new Dictionary<string, string>();
+        private static readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
-        public static int GetInt(string key, int defaultValue = 0) => ints.TryGetValue(key, out int value) ? value : defaultValue;
-        public static void SetInt(string key, int value) => ints[key] = value;
-        public static string GetString(string key, string defaultValue = "") => strings.TryGetValue(key, out string value) ? value : defaultValue;
-        public static void SetString(string key, string value) => strings[key] = value;
+        private static string FilePath => Application.persistentDataPath + "playerprefs.json";
 
-        public static void DeleteAll()
+        public static int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out object value) && value is int number ? number : defaultValue;
+        public static void SetInt(string key, int value) => Set(key, value);
+        public static string GetString(string key, string defaultValue = "") => values.TryGetValue(key, out object value) && value is string text ? text : defaultValue;
+        public static void SetString(string key, string value) => Set(key, value);
+
+        private static void Set(string key, object value)
         {
-            ints.Clear();
-            strings.Clear();
+            values[key] = value;
+            File.WriteAllText(FilePath, JsonSerializer.Serialize(values));
+        }
+
+        internal static void Load()
+        {
+            values.Clear();
+            if (File.Exists(FilePath))
+            {
+                foreach (var saved in JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(FilePath)))
+                {
+                    values[saved.Key] = saved.Value.ValueKind == JsonValueKind.Number ? saved.Value.GetInt32() : saved.Value.GetString();
+                }
+            }
         }
     }
 

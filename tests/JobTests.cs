@@ -21,7 +21,7 @@ public class JobTests
 
         Assert.Equal("12", Play.Text("pearlContainer"));
         Assert.Equal("50 m", Play.Text("maxDistanceText"));
-        Assert.Equal(new[] { "distance100", "killFish", "pearlCollected" }, Play.Missions.Select(m => m.GetAchievementName()));
+        Assert.Equal(new[] { "distance100", "killFish3", "pearl10" }, Play.Missions.Select(m => m.GetAchievementName()));
         Assert.Equal(0, PlayerPrefs.GetInt("distance"));
         Assert.Equal(0, Time.timeScale);
         Assert.Equal(0, Play.Sailor.transform.position.x);
@@ -130,8 +130,8 @@ public class JobTests
         play.StartRun();
         play.Do(Enumerable.Repeat("touch pearl", 10).ToArray());
         play.Do("touch beer", "touch enemy pescePiccolo", "wait 0.1");
-        Assert.Equal("done", PlayerPrefs.GetString("pearlCollected"));
-        Assert.Equal("done", PlayerPrefs.GetString("killFish"));
+        Assert.Equal("done", PlayerPrefs.GetString("pearl10"));
+        Assert.Equal("done", PlayerPrefs.GetString("killFish3"));
         Assert.Equal("done", Play.Missions[1].GetStatus());
         Assert.Equal("COLLECT 10 PEARLS IN ONE RUN", Play.Text("achievementCompleted"));
         Assert.Equal("10", Play.Text("achievementCompletedReward"));
@@ -252,6 +252,9 @@ public class JobTests
         Assert.Null(GameObject.Find("rewardContainer"));
         int pearls = Play.Info.totalPearl;
         play.Restart();
+        Assert.Equal(pearls, Play.Info.totalPearl);
+        play.Do("wait 0.1", "click rewardButton", "click chest");
+        Assert.Matches("^23h 59m 5[0-9]s$", Play.Text("timerTextUI"));
         Assert.Equal(pearls, Play.Info.totalPearl);
 
         play.Do("load Shop", "wait 0.1", "click resetTime", "wait 1");

@@ -9,7 +9,7 @@ using Xunit;
 public class RuleTests
 {
     private static readonly string[] KillAndTouchMissions =
-        { "killFish", "perfectFish", "killUrchins", "perfectShark", "killShark", "perfectTonno", "killPiranha", "perfectTentacolo" };
+        { "killFish3", "perfectFish3", "killUrchins3", "perfectShark2", "killShark2", "perfectTonno5", "killPiranha3", "perfectTentacolo5" };
 
     private readonly Play play = new Play();
 
@@ -21,8 +21,9 @@ public class RuleTests
         {
             PlayerPrefs.SetString(mission, "done");
         }
+        play.Restart();
         play.Do("load Start", "wait 0.1");
-        Assert.Equal(new[] { "distance500", "AchievementCompleted", "pearlCollected" }, Play.Missions.Select(m => m.GetAchievementName()));
+        Assert.Equal(new[] { "distance500", "AchievementCompleted", "pearl10" }, Play.Missions.Select(m => m.GetAchievementName()));
 
         string paused = play.Do("click pauseButton", "show");
         Assert.Contains("mission1Progress: \n", paused);
@@ -147,7 +148,7 @@ public class RuleTests
         play.Do("wait 12");
         Assert.Equal("GameOver", Play.Scene);
         Assert.Equal(10 + 10 + 15, Play.Info.totalPearl);
-        Assert.Equal(new[] { "distance100", "perfectFish", "chestCollected" }, Play.Missions.Select(m => m.GetAchievementName()));
+        Assert.Equal(new[] { "distance100", "perfectFish3", "chest3" }, Play.Missions.Select(m => m.GetAchievementName()));
         Assert.Equal(new[] { distance, 0, 0 }, new[] { "distance", "killFish", "pearlCollected" }.Select(PlayerPrefs.GetInt));
     }
 
