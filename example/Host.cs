@@ -79,14 +79,16 @@ public class Host
                 }
                 break;
             case "touch":
-                touched[words[1]] = Thing(words, sailor);
+                touched[words[1]] = Thing(words, sailor.transform.position);
                 sailor.SendMessage("OnTriggerEnter2D", touched[words[1]].GetComponent<Collider2D>());
                 break;
             case "leave":
                 sailor.SendMessage("OnTriggerExit2D", touched[words[1]].GetComponent<Collider2D>());
+                sailor.SendMessage("OnCollisionExit2D", new Collision2D(touched[words[1]].GetComponent<Collider2D>(), sailor.transform.position));
                 break;
             case "hit":
-                sailor.SendMessage("OnCollisionEnter2D", new Collision2D(Thing(words, sailor).GetComponent<Collider2D>(), sailor.transform.position));
+                touched[words[1]] = Thing(words, sailor.transform.position - new Vector3(0, 0.5f, 0));
+                sailor.SendMessage("OnCollisionEnter2D", new Collision2D(touched[words[1]].GetComponent<Collider2D>(), sailor.transform.position));
                 break;
             case "floor":
                 GameObject.Find("Floor").GetComponent<BoxCollider2D>().enabled = words[1] == "on";
@@ -103,13 +105,13 @@ public class Host
     }
 
     /// <summary>
-    /// A thing at the sailor with the components the game reads from what it meets; NAME is also
-    /// an enemy's enemyName.
+    /// A thing at that place with the components the game reads from what it meets; NAME is also
+    /// an enemy's enemyName. Its collider is a unit box, so its top is 0.5 above the place.
     /// </summary>
-    private static GameObject Thing(string[] words, GameObject sailor)
+    private static GameObject Thing(string[] words, Vector3 position)
     {
         GameObject thing = new GameObject(words.Length > 2 ? words[2] : words[1]) { tag = words[1] };
-        thing.transform.position = sailor.transform.position;
+        thing.transform.position = position;
         thing.AddComponent<BoxCollider2D>();
         thing.AddComponent<Rigidbody2D>();
         thing.AddComponent<Animator>().enabled = false;
@@ -156,18 +158,24 @@ public class Host
         }
     }
 
-    /// <summary>Loaded scenes, time scale, every active object under each Canvas, and the sounds.</summary>
+    /// <summary>
+    /// Loaded scenes, time scale, every active object under each Canvas, every other active
+    /// top-level object with its position, and the sounds.
+    /// </summary>
     private static void Show()
     {
         Console.WriteLine("scenes: " + string.Join(", ", Enumerable.Range(0, SceneManager.sceneCount).Select(i => SceneManager.GetSceneAt(i).name)));
         Console.WriteLine("timeScale: " + Time.timeScale.ToString(CultureInfo.InvariantCulture));
-        for (int i = 0; i < SceneManager.sceneCount; i++)
+        GameObject[] roots = Enumerable.Range(0, SceneManager.sceneCount).SelectMany(i => SceneManager.GetSceneAt(i).GetRootGameObjects()).Where(g => g.activeSelf).ToArray();
+        foreach (GameObject canvas in roots.Where(g => g.name == "Canvas"))
         {
-            foreach (GameObject canvas in SceneManager.GetSceneAt(i).GetRootGameObjects().Where(g => g.name == "Canvas" && g.activeSelf))
-            {
-                Console.WriteLine("Canvas");
-                ShowChildren(canvas.transform, "  ");
-            }
+            Console.WriteLine("Canvas");
+            ShowChildren(canvas.transform, "  ");
+        }
+        foreach (GameObject thing in roots.Where(g => g.name != "Canvas"))
+        {
+            Vector3 position = thing.transform.position;
+            Console.WriteLine(thing.name + " (" + position.x.ToString("0.0", CultureInfo.InvariantCulture) + ", " + position.y.ToString("0.0", CultureInfo.InvariantCulture) + ")");
         }
         IEnumerable<string> sounds = GameObject.Find("AudioManager").GetComponentsInChildren<AudioSource>().Where(s => s.isPlaying).Select(s => s.clip.name);
         Console.WriteLine(AudioListener.pause ? "sound off" : "sounds: " + string.Join(", ", sounds));

@@ -269,13 +269,13 @@ public class JobTests
     public void CloudsDriftLeftAndWrapAheadOfTheSailor()
     {
         play.Do("load Start", "wait 2");
-        Assert.True(GameObject.Find("cloud").transform.position.x < 10);
+        Assert.True(play.Shown("cloud").x < 10);
         play.Do("click closeTutorial", "wait 4");
-        Transform cloud = GameObject.Find("cloud").transform;
-        play.RunTo(cloud.position.x + 6);
+        play.RunTo(play.Shown("cloud").x + 6);
         play.Do("wait 0.1");
-        Assert.InRange(cloud.position.x - Play.Sailor.transform.position.x, 15, 25);
-        Assert.InRange(cloud.position.y, 3, 5);
+        Vector2 cloud = play.Shown("cloud");
+        Assert.InRange(cloud.x - play.Shown("sailor").x, 15, 25);
+        Assert.InRange(cloud.y, 3, 5);
     }
 
     [Fact]

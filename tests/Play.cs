@@ -1,5 +1,7 @@
 using System;
+using System.Globalization;
 using System.IO;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -61,6 +63,13 @@ public class Play
         {
             Do("wait 0.1");
         }
+    }
+
+    /// <summary>The position that `show` prints for a top-level object.</summary>
+    public Vector2 Shown(string name)
+    {
+        Match shown = Regex.Match(Do("show"), "^" + name + @" \((.+), (.+)\)$", RegexOptions.Multiline);
+        return new Vector2(float.Parse(shown.Groups[1].Value, CultureInfo.InvariantCulture), float.Parse(shown.Groups[2].Value, CultureInfo.InvariantCulture));
     }
 
     public static T Get<T>(string name) => GameObject.Find(name).GetComponent<T>();

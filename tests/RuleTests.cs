@@ -94,8 +94,10 @@ public class RuleTests
         float rising = body.velocity.y;
         play.Do("key Space", "wait 0.05");
         Assert.True(body.velocity.y < rising);
-        play.Do("wait 4", "key Space", "wait 0.05");
+        play.Do("wait 0.5", "hit platform ponte1", "key Space", "wait 0.05");
         Assert.True(body.velocity.y > 15);
+        Assert.Matches("sounds: .*ponte", play.Do("show"));
+        Assert.DoesNotMatch("sounds: .*ponte", play.Do("leave platform", "show"));
     }
 
     [Fact]
