@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -17,6 +18,10 @@ public static class Scenes
         "boing", "powerUp", "pearl"
     };
     private static readonly string[] LoopingSounds = { "rain", "seagulls", "ponte" };
+    private static readonly Dictionary<string, string> ChunkCharacters = new Dictionary<string, string>
+    {
+        ["Scene1"] = "Barca2", ["Scene2"] = "littleBarca", ["Scene4"] = "RainFish", ["Scene5"] = "Hackab"
+    };
 
     public static Sprite Blank() => new Sprite { rect = new Rect(0, 0, 140, 140) };
 
@@ -65,7 +70,12 @@ public static class Scenes
         }
         else if (scene.StartsWith("Scene"))
         {
-            Make("Root").AddComponent<Root_controller>().lenght = 20;
+            GameObject root = Make("Root");
+            root.AddComponent<Root_controller>().lenght = 20;
+            if (ChunkCharacters.TryGetValue(scene, out string character))
+            {
+                Character(character, root.transform, 10, -8.175f);
+            }
         }
     }
 
@@ -145,9 +155,15 @@ public static class Scenes
         Platform("WalkOnWater", -3.5f).enabled = false;
         Cloud_movement cloud = Make("cloud", null, 10, 4).AddComponent<Cloud_movement>();
         (cloud.minHeight, cloud.maxHeight) = (3, 5);
-        GameObject barca = Make("Barca", null, 40, 0);
-        barca.AddComponent<Animator>();
-        barca.AddComponent<Dialogue_controller>().awakeDistance = 8;
+        Character("Barca", null, 40, 0);
+    }
+
+    /// <summary>A character that says its line as the sailor comes within 8 before it.</summary>
+    private static void Character(string name, Transform parent, float x, float y)
+    {
+        GameObject character = Make(name, parent, x, y);
+        character.AddComponent<Animator>();
+        character.AddComponent<Dialogue_controller>().awakeDistance = 8;
     }
 
     private static Player_controller Player(GameObject sailor, Camera_controller camera)

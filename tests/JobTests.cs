@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using UnityEngine;
@@ -289,5 +290,13 @@ public class JobTests
         Assert.Contains(Play.Text("dialogueMessageText"), lines);
         Assert.DoesNotContain(before, lines);
         Assert.Equal("jump", Play.Get<Animator>("Barca").trigger);
+
+        var heard = new HashSet<string>();
+        while (Play.Player.distance < 160)
+        {
+            play.Do("wait 0.1");
+            heard.Add(Play.Text("dialogueMessageText"));
+        }
+        Assert.True(RuleTests.ChunkLines.Count(character => character.Value.Any(heard.Contains)) >= 2);
     }
 }

@@ -154,30 +154,32 @@ public class RuleTests
         Assert.Equal(new[] { distance, 0, 0 }, new[] { "distance", "killFish", "pearlCollected" }.Select(PlayerPrefs.GetInt));
     }
 
+    /// <summary>The lines of the characters that the level chunks hold.</summary>
+    public static readonly Dictionary<string, string[]> ChunkLines = new Dictionary<string, string[]>
+    {
+        ["Barca2"] = new[] { "This damn octopus" },
+        ["littleBarca"] = new[] { "Ehy, get out of my boat!", "Mmmmmm, there's nothing to fish here" },
+        ["RainFish"] = new[] { "Damn, it's a fish rain", "It's pouring fishes, go away sailor!" },
+        ["Hackab"] = new[] { "I'm gonna catch you sooner or later Moby Dick!", "I will kill that whale, I swear" }
+    };
+
     [Fact]
     public void EveryCharacterSaysOneOfItsOwnLines()
     {
-        var lines = new Dictionary<string, string[]>
-        {
-            ["Barca2"] = new[] { "This damn octopus" },
-            ["littleBarca"] = new[] { "Ehy, get out of my boat!", "Mmmmmm, there's nothing to fish here" },
-            ["RainFish"] = new[] { "Damn, it's a fish rain", "It's pouring fishes, go away sailor!" },
-            ["Hackab"] = new[] { "I'm gonna catch you sooner or later Moby Dick!", "I will kill that whale, I swear" }
-        };
         play.Do("load Start");
-        float x = 50;
-        foreach (string character in lines.Keys)
+        float x = 4;
+        foreach (string character in ChunkLines.Keys)
         {
             GameObject made = new GameObject(character);
-            made.transform.position = new Vector3(x += 12, 0, 0);
+            made.transform.position = new Vector3(x += 4, 0, 0);
             made.AddComponent<Animator>();
-            made.AddComponent<Dialogue_controller>().awakeDistance = 5;
+            made.AddComponent<Dialogue_controller>().awakeDistance = 3;
         }
         play.Do("wait 0.1", "click closeTutorial", "wait 4");
-        foreach (string character in lines.Keys)
+        foreach (string character in ChunkLines.Keys)
         {
-            play.RunTo(GameObject.Find(character).transform.position.x - 4);
-            Assert.Contains(Play.Text("dialogueMessageText"), lines[character]);
+            play.RunTo(GameObject.Find(character).transform.position.x - 2.5f);
+            Assert.Contains(Play.Text("dialogueMessageText"), ChunkLines[character]);
             Assert.Equal(character != "RainFish", play.Do("show").Contains("hello"));
         }
     }
