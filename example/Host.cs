@@ -18,11 +18,11 @@ public class Host
     private readonly Dictionary<string, GameObject> touched = new Dictionary<string, GameObject>();
     private readonly HashSet<Collider2D> standingOn = new HashSet<Collider2D>();
 
-    /// <summary>The save file lands at dataPath + "playerinfo.dat".</summary>
+    /// <summary>The save file lands in the folder dataPath, given as the engine gives it, with no trailing separator.</summary>
     public Host(string dataPath)
     {
         Engine.Reset(dataPath);
-        Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(dataPath + "playerinfo.dat")));
+        Directory.CreateDirectory(dataPath);
         Scenes.RegisterAssets();
         new GameObject("GameData").AddComponent<MainMenu_controller>();
         AchievementManager missions = new GameObject("AchievementManager").AddComponent<AchievementManager>();
@@ -37,7 +37,7 @@ public class Host
 
     public static void Main(string[] args)
     {
-        Host host = new Host(args.Length > 0 ? args[0] : "save/");
+        Host host = new Host(args.Length > 0 ? args[0] : "save");
         string line;
         while ((line = Console.ReadLine()) != null)
         {

@@ -374,7 +374,7 @@ public class Camera_controller : MonoBehaviour
         }
         BinaryFormatter binary = new BinaryFormatter();
         // adding the data path in persisten 
-        FileStream the = File.Create(Application.persistentDataPath + "playerinfo.dat");
+        FileStream the = File.Create(Application.persistentDataPath + "/playerinfo.dat");
         // serializing my class gameData with info
         binary.Serialize(the, gameInfo);
         the.Close();
@@ -416,7 +416,7 @@ public class Camera_controller : MonoBehaviour
 
         BinaryFormatter binary = new BinaryFormatter();
         //add the data path
-        FileStream the = File.Create(Application.persistentDataPath + "playerinfo.dat");
+        FileStream the = File.Create(Application.persistentDataPath + "/playerinfo.dat");
         //serializing my class gameData with new values
         binary.Serialize(the, gameInfo);
         the.Close();

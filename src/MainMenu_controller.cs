@@ -14,10 +14,10 @@ public class MainMenu_controller : MonoBehaviour
     {
         DontDestroyOnLoad(gameObject);
         // The same path that Camera_controller writes, so every save and this load meet on one file.
-        if (File.Exists(Application.persistentDataPath + "playerinfo.dat"))
+        if (File.Exists(Application.persistentDataPath + "/playerinfo.dat"))
         {
             BinaryFormatter binary = new BinaryFormatter();
-            FileStream the = File.OpenRead(Application.persistentDataPath + "playerinfo.dat");
+            FileStream the = File.OpenRead(Application.persistentDataPath + "/playerinfo.dat");
             gameInfo = (SuperSailorRunDatabase)binary.Deserialize(the);
             the.Close();
         }
@@ -30,7 +30,7 @@ public class MainMenu_controller : MonoBehaviour
     public void serializeFile(string fileName)
     {
         BinaryFormatter binary = new BinaryFormatter();
-        FileStream the = File.Create(Application.persistentDataPath + fileName);
+        FileStream the = File.Create(Application.persistentDataPath + "/" + fileName);
         binary.Serialize(the, gameInfo);
         the.Close();
     }

@@ -1,7 +1,7 @@
 using System;
 
 /// <summary>
-/// The saved data, written with BinaryFormatter to Application.persistentDataPath + "playerinfo.dat".
+/// The saved data, written with BinaryFormatter to Application.persistentDataPath + "/playerinfo.dat".
 /// A new one has the sound on and the first character.
 /// </summary>
 [Serializable]

@@ -136,7 +136,7 @@ namespace UnityEngine
     {
         private static readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
-        private static string FilePath => Application.persistentDataPath + "playerprefs.json";
+        private static string FilePath => Application.persistentDataPath + "/playerprefs.json";
 
         public static int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out object value) && value is int number ? number : defaultValue;
         public static void SetInt(string key, int value) => Set(key, value);

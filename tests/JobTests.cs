@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using UnityEngine;
@@ -206,6 +207,7 @@ public class JobTests
         play.StartRun();
         play.Do("touch pearl", "touch pearl", "touch pearl", "floor off", "wait 3");
         Assert.Equal("GameOver", Play.Scene);
+        Assert.True(File.Exists(Path.Combine(play.folder, "playerinfo.dat")));
 
         play.Restart();
         Assert.Equal(3, Play.Info.totalPearl);

@@ -15,7 +15,7 @@ using Xunit;
 /// </summary>
 public class Play
 {
-    public readonly string folder = Path.Combine(Path.GetTempPath(), "sailor-" + Guid.NewGuid()) + "/";
+    public readonly string folder = Path.Combine(Path.GetTempPath(), "sailor-" + Guid.NewGuid());
     public Host host;
 
     public Play()
