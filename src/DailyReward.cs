@@ -153,9 +153,8 @@ public class DailyReward : MonoBehaviour {
     {
         if (canGetReward)
         {
-            // This uses Month * 2592000, 30-day months, unlike the month sum used by the checks,
-            // so the stored time can be off by days from what CanGetReward compares against.
-            lastTimeReward =int.Parse((System.DateTime.Now.Month * 2592000 + System.DateTime.Now.Day * 86400 + System.DateTime.Now.Hour * 3600 + System.DateTime.Now.Minute * 60 + System.DateTime.Now.Second).ToString());
+            // The same clock as the checks: the months already passed this year, then the day.
+            lastTimeReward =int.Parse((this.timeMonthBefore + System.DateTime.Now.Day * 86400 + System.DateTime.Now.Hour * 3600 + System.DateTime.Now.Minute * 60 + System.DateTime.Now.Second).ToString());
 
             PlayerPrefs.SetInt("LastRewardTime", lastTimeReward);
             canGetReward = false;

@@ -244,6 +244,7 @@ public class JobTests
         play.Do("wait 0.1", "click chest", "click rewardButton");
         Assert.NotNull(GameObject.Find("rewardContainer"));
         play.Do("click chest");
+        int claimed = PlayerPrefs.GetInt("LastRewardTime");
         Assert.InRange(Play.Info.totalPearl, 20, 29);
         Assert.Equal(Play.Info.totalPearl.ToString(), Play.Text("pearls"));
         play.Do("wait 1.5");
@@ -257,6 +258,7 @@ public class JobTests
         play.Restart();
         Assert.Equal(pearls, Play.Info.totalPearl);
         play.Do("wait 0.1", "click rewardButton", "click chest");
+        Assert.Equal(claimed, PlayerPrefs.GetInt("LastRewardTime"));
         Assert.Matches("^23h 59m 5[0-9]s$", Play.Text("timerTextUI"));
         Assert.Equal(pearls, Play.Info.totalPearl);
 
