@@ -536,10 +536,14 @@ public class Player_controller : MonoBehaviour
         if (transform.position.y <= -5.8)
         {
             sailorRigidbody.velocity = new Vector2(0, 0);
+            // Only the first frame of a death flashes and reports it: a sailor already killed by
+            // an enemy has done so.
+            if (dead == false)
+            {
+                FlashScreen();
+            }
             dead = true;
             maxSpeed = 0f;
-
-            FlashScreen();
         }
         distance = (int)transform.position.x;
         if (distance > previousDistance)
@@ -887,6 +891,12 @@ collision.collider.offset.y + (collision.collider.bounds.extents.y))
             audioManager.Play("powerUp");
             ShowBarraPowerUp(collision.gameObject.GetComponent<BuffDuration>().buffDuration, 0);
 
+            // A beer drunk while invincible starts the time again and replaces the particles.
+            if (invincible == true)
+            {
+                CancelInvoke("NoInvincible");
+                Destroy(birra);
+            }
             invincible = true;
 
             string locationName = "ParticlePrefab/PearlText";
@@ -1112,7 +1122,7 @@ collision.collider.offset.y + (collision.collider.bounds.extents.y))
     public void NearEnemy()
     {
         string locationName = "ParticlePrefab/PearlText";
-        int randomText = (int)Random.Range(1f, 4f);
+        int randomText = Random.Range(1, 5);
         if (dead == false)
         {
             SpawnRingMedio();
@@ -1165,9 +1175,12 @@ collision.collider.offset.y + (collision.collider.bounds.extents.y))
             barraPowerUpSopra.color = new Color32(255, 255, 255, 200);
         }
          
-        // The icon is shown at the sprite's pixel size divided by 1.4. Example: 140 px becomes 100
+        // The icon is shown at its sprite's pixel size divided by 1.4. Example: 140 px becomes 100
         // px.
-        immaginePowerUp.rectTransform.sizeDelta = new Vector2(immaginePowerUp.sprite.rect.width / 1.4f, immaginePowerUp.sprite.rect.height / 1.4f);
+        immaginePowerUp.rectTransform.sizeDelta = new Vector2(immaginePowerUp.overrideSprite.rect.width / 1.4f, immaginePowerUp.overrideSprite.rect.height / 1.4f);
+        // A power-up shown while another's bar still shrinks replaces that bar and its timer.
+        CancelInvoke("ShrinkBar");
+        CancelInvoke("DontShowBarraPowerUp");
         ShrinkBar();
         Invoke("DontShowBarraPowerUp", tempo);
     }

@@ -193,6 +193,11 @@ namespace UnityEngine
             Engine.invokes.Add((this, methodName, Time.time + time));
         }
 
+        public void CancelInvoke(string methodName)
+        {
+            Engine.invokes.RemoveAll(i => i.target == this && i.method == methodName);
+        }
+
         /// <summary>Runs to the first yield now; each yield return null waits one frame.</summary>
         public void StartCoroutine(IEnumerator routine)
         {

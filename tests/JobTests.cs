@@ -100,6 +100,13 @@ public class JobTests
         Assert.False(Play.Player.invincible || Play.Player.walkOnWater || Play.Player.LessGravity);
         Assert.False(Play.Get<BoxCollider2D>("WalkOnWater").enabled);
         Assert.Null(GameObject.Find("barraPowerUpSotto"));
+
+        play.Do("touch beer", "wait 3", "touch beer", "wait 2.5");
+        Assert.True(Play.Player.invincible);
+        Assert.Single(Play.Sailor.GetComponentsInChildren<Transform>(), t => t.name == "BeerParticleRun(Clone)");
+        play.Do("wait 2.6");
+        Assert.False(Play.Player.invincible);
+        Assert.DoesNotContain(Play.Sailor.GetComponentsInChildren<Transform>(), t => t.name == "BeerParticleRun(Clone)");
     }
 
     [Fact]
@@ -109,7 +116,7 @@ public class JobTests
         play.Do("touch enemyClose tonno", "wait 0.1");
         Assert.Equal(1, PlayerPrefs.GetInt("perfectTonno"));
         Assert.Equal(1, PlayerPrefs.GetInt("NumberPerfect"));
-        Assert.Contains(GameObject.Find("Canvas").GetComponentsInChildren<Text>().Last().text, new[] { "GOOD!", "PERFECT!", "CLEAN!" });
+        Assert.Contains(GameObject.Find("Canvas").GetComponentsInChildren<Text>().Last().text, new[] { "GOOD!", "PERFECT!", "CLEAN!", "CLOSE!" });
 
         play.Do("touch beer", "touch enemy squalo", "hit enemy riccio", "wait 0.5");
         Assert.Equal(1, PlayerPrefs.GetInt("killShark"));
