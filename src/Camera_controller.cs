@@ -90,9 +90,7 @@ public class Camera_controller : MonoBehaviour
         audioManager.Play("panelEnter");
 
 
-        // Color takes 0..1 channels, so these RGB values clamp to white; only the zero alpha takes
-        // effect here.
-        RainEffect.color = new Color(61f, 69f, 84f, 0);
+        RainEffect.color = new Color32(61, 69, 84, 0);
         RainParticle.Stop();
         RainEffect.enabled = false;
         sailorScript = sailor.GetComponent<Player_controller>();
