@@ -952,6 +952,7 @@ collision.collider.offset.y + (collision.collider.bounds.extents.y))
             // Destroy takes effect at the end of the frame, so reading BuffDuration on the next
             // line still works.
             Destroy(collision.gameObject);
+            CancelInvoke("notWalkOnWater");
             Invoke("notWalkOnWater", collision.gameObject.GetComponent<BuffDuration>().buffDuration);
 
             PlayerPrefs.SetInt("bootsCollected", PlayerPrefs.GetInt("bootsCollected") + 1);
@@ -981,6 +982,7 @@ collision.collider.offset.y + (collision.collider.bounds.extents.y))
             Destroy(collision.gameObject);
             // Reading BuffDuration after Destroy works for the same reason: destruction is
             // deferred to the end of the frame.
+            CancelInvoke("notLessGravity");
             Invoke("notLessGravity", collision.gameObject.GetComponent<BuffDuration>().buffDuration);
             
 
