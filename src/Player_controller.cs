@@ -949,10 +949,10 @@ collision.collider.offset.y + (collision.collider.bounds.extents.y))
             GameObject.Find("WalkOnWater").GetComponent<BoxCollider2D>().enabled = true;
             
 
+            CancelInvoke("notWalkOnWater");
             // Destroy takes effect at the end of the frame, so reading BuffDuration on the next
             // line still works.
             Destroy(collision.gameObject);
-            CancelInvoke("notWalkOnWater");
             Invoke("notWalkOnWater", collision.gameObject.GetComponent<BuffDuration>().buffDuration);
 
             PlayerPrefs.SetInt("bootsCollected", PlayerPrefs.GetInt("bootsCollected") + 1);
@@ -979,10 +979,10 @@ collision.collider.offset.y + (collision.collider.bounds.extents.y))
             PlayerPrefs.SetInt("levitateCollected", PlayerPrefs.GetInt("levitateCollected") + 1);
             CheckAchievements();
             LessGravity = true;
+            CancelInvoke("notLessGravity");
             Destroy(collision.gameObject);
             // Reading BuffDuration after Destroy works for the same reason: destruction is
             // deferred to the end of the frame.
-            CancelInvoke("notLessGravity");
             Invoke("notLessGravity", collision.gameObject.GetComponent<BuffDuration>().buffDuration);
             
 
