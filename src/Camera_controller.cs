@@ -372,10 +372,10 @@ public class Camera_controller : MonoBehaviour
         }
         BinaryFormatter binary = new BinaryFormatter();
         // adding the data path in persisten 
-        FileStream the = File.Create(Application.persistentDataPath + "/playerinfo.dat");
+        FileStream file = File.Create(Application.persistentDataPath + "/playerinfo.dat");
         // serializing my class gameData with info
-        binary.Serialize(the, gameInfo);
-        the.Close();
+        binary.Serialize(file, gameInfo);
+        file.Close();
     }
     // method to load the random scene
     IEnumerator LoadNextRandomScene(string sceneName)
@@ -414,10 +414,10 @@ public class Camera_controller : MonoBehaviour
 
         BinaryFormatter binary = new BinaryFormatter();
         //add the data path
-        FileStream the = File.Create(Application.persistentDataPath + "/playerinfo.dat");
+        FileStream file = File.Create(Application.persistentDataPath + "/playerinfo.dat");
         //serializing my class gameData with new values
-        binary.Serialize(the, gameInfo);
-        the.Close();
+        binary.Serialize(file, gameInfo);
+        file.Close();
         CheckIfAchievementCompleted();
     }
 

@@ -17,9 +17,9 @@ public class MainMenu_controller : MonoBehaviour
         if (File.Exists(Application.persistentDataPath + "/playerinfo.dat"))
         {
             BinaryFormatter binary = new BinaryFormatter();
-            FileStream the = File.OpenRead(Application.persistentDataPath + "/playerinfo.dat");
-            gameInfo = (SuperSailorRunDatabase)binary.Deserialize(the);
-            the.Close();
+            FileStream file = File.OpenRead(Application.persistentDataPath + "/playerinfo.dat");
+            gameInfo = (SuperSailorRunDatabase)binary.Deserialize(file);
+            file.Close();
         }
         else
         {
@@ -30,8 +30,8 @@ public class MainMenu_controller : MonoBehaviour
     public void serializeFile(string fileName)
     {
         BinaryFormatter binary = new BinaryFormatter();
-        FileStream the = File.Create(Application.persistentDataPath + "/" + fileName);
-        binary.Serialize(the, gameInfo);
-        the.Close();
+        FileStream file = File.Create(Application.persistentDataPath + "/" + fileName);
+        binary.Serialize(file, gameInfo);
+        file.Close();
     }
 }
