@@ -159,8 +159,7 @@ public class Camera_controller : MonoBehaviour
         // StopRain does nothing.
         if (RainParticle.GetComponent<ParticleSystem>().isEmitting)
         {
-            GameObject fulmine;
-            fulmine = (GameObject)Instantiate(Resources.Load("ParticlePrefab/Fulmine"), new Vector3(sailor.transform.position.x + Random.Range(0, 6), 2f, 0f), Quaternion.Euler(0f, 0f, Random.Range(-30, -15)));
+            GameObject fulmine = (GameObject)Instantiate(Resources.Load("ParticlePrefab/Fulmine"), new Vector3(sailor.transform.position.x + Random.Range(0, 6), 2f, 0f), Quaternion.Euler(0f, 0f, Random.Range(-30, -15)));
             fulmine.transform.localScale = new Vector3(Random.Range(0.5f, 1f), 1.2f, 1f);
             fulmine.GetComponent<Animator>().Play("FulmineFall");
             audioManager.Play("thunder");
@@ -185,7 +184,7 @@ public class Camera_controller : MonoBehaviour
     {
         // The integer overload excludes the max, so this gives 0 or 1, an even chance of rain per
         // check.
-        int randomRainNumber = Mathf.CeilToInt(Random.Range(0, 2));
+        int randomRainNumber = Random.Range(0, 2);
 
         if (randomRainNumber == 1)
         {

@@ -154,7 +154,7 @@ public class DailyReward : MonoBehaviour {
         if (canGetReward)
         {
             // The same clock as the checks: the months already passed this year, then the day.
-            lastTimeReward =int.Parse((this.timeMonthBefore + System.DateTime.Now.Day * 86400 + System.DateTime.Now.Hour * 3600 + System.DateTime.Now.Minute * 60 + System.DateTime.Now.Second).ToString());
+            lastTimeReward = this.timeMonthBefore + System.DateTime.Now.Day * 86400 + System.DateTime.Now.Hour * 3600 + System.DateTime.Now.Minute * 60 + System.DateTime.Now.Second;
 
             PlayerPrefs.SetInt("LastRewardTime", lastTimeReward);
             canGetReward = false;

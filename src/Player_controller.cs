@@ -262,7 +262,7 @@ public class Player_controller : MonoBehaviour
 
         achievementCompletedContainer.SetActive(true);
 
-        achievementCompletedIcon.overrideSprite = Resources.Load<Sprite>("Icons/"+ currentAchieve.GetAchievementName()) as Sprite;
+        achievementCompletedIcon.overrideSprite = Resources.Load<Sprite>("Icons/"+ currentAchieve.GetAchievementName());
         achievementCompleted.text = currentAchieve.GetDescription().ToUpper();
         achievementCompletedReward.text = currentAchieve.GetReward().ToString();
 
@@ -549,7 +549,7 @@ public class Player_controller : MonoBehaviour
         if (distance > previousDistance)
         {
             distanceText.text = (distance.ToString() + " m");
-            previousDistance = (int)distance;
+            previousDistance = distance;
             // This adds 1 per frame in which the whole-metre distance rises. It accumulates across
             // runs unless AzzeraAchievements cleared it at Start.
             PlayerPrefs.SetInt("distance", PlayerPrefs.GetInt("distance") + 1);
