@@ -57,16 +57,16 @@ public class AchievementGameOver : MonoBehaviour
         missionReward[i].text = achievementManager.actualAchievement[i].GetReward().ToString();
 
         missionIcons[i].overrideSprite = Resources.Load<Sprite>("Icons/" + achievementManager.actualAchievement[i].GetAchievementName());
-        float perc = PlayerPrefs.GetInt(achievementManager.actualAchievement[i].GetPlayerPrefs());
-        float perc2 = achievementManager.actualAchievement[i].GetAmountRequired();
+        float actualAmount = PlayerPrefs.GetInt(achievementManager.actualAchievement[i].GetPlayerPrefs());
+        float amountRequired = achievementManager.actualAchievement[i].GetAmountRequired();
         // This is the progress ratio. For example, a stored 150 of 300 required gives 0.5, which
         // makes a 100-wide bar.
-        float percComplete = perc / perc2;
+        float percentageCompleted = actualAmount / amountRequired;
         if (achievementManager.actualAchievement[i].GetStatus() == "done")
         {
-            percComplete = 1;
+            percentageCompleted = 1;
             // Done missions show "required-required" whatever progress is stored.
-            missionPercentageCompleted[i].text = perc2.ToString() + "-" + perc2.ToString();
+            missionPercentageCompleted[i].text = amountRequired.ToString() + "-" + amountRequired.ToString();
             listaCompleti.Add(achievementManager.actualAchievement[i]);
             // Stores i+1 so that 0 means "not completed". ChangeMission redraws only the nonzero
             // rows.
@@ -75,13 +75,13 @@ public class AchievementGameOver : MonoBehaviour
         }
         else
         {
-            missionPercentageCompleted[i].text = perc.ToString() + "-" + perc2.ToString();
+            missionPercentageCompleted[i].text = actualAmount.ToString() + "-" + amountRequired.ToString();
             missionCompleted[i].gameObject.SetActive(false);
         }
         // The "AchievementCompleted" entry gets no counter and a zero-size bar.
         if(achievementManager.actualAchievement[i].GetAchievementName() != "AchievementCompleted")
         {
-            missionBars[i].rectTransform.sizeDelta = new Vector2(200 * percComplete, 12);
+            missionBars[i].rectTransform.sizeDelta = new Vector2(200 * percentageCompleted, 12);
         }
         else
         {
@@ -96,15 +96,15 @@ public class AchievementGameOver : MonoBehaviour
         missionName[i].text = achievementManager.actualAchievement[i].GetDescription().ToUpper();
         missionReward[i].text = achievementManager.actualAchievement[i].GetReward().ToString();
         missionIcons[i].overrideSprite = Resources.Load<Sprite>("Icons/" + achievementManager.actualAchievement[i].GetAchievementName());
-        float perc = PlayerPrefs.GetInt(achievementManager.actualAchievement[i].GetPlayerPrefs());
-        float perc2 = achievementManager.actualAchievement[i].GetAmountRequired();
-        float percComplete = perc / perc2;
+        float actualAmount = PlayerPrefs.GetInt(achievementManager.actualAchievement[i].GetPlayerPrefs());
+        float amountRequired = achievementManager.actualAchievement[i].GetAmountRequired();
+        float percentageCompleted = actualAmount / amountRequired;
         // Rows drawn here hold newly picked missions, so their ticks are hidden.
         missionCompleted[i].gameObject.SetActive(false);
         if (achievementManager.actualAchievement[i].GetAchievementName() != "AchievementCompleted")
         {
-            missionPercentageCompleted[i].text = perc.ToString() + "-" + perc2.ToString();
-            missionBars[i].rectTransform.sizeDelta = new Vector2(200 * percComplete, 12);
+            missionPercentageCompleted[i].text = actualAmount.ToString() + "-" + amountRequired.ToString();
+            missionBars[i].rectTransform.sizeDelta = new Vector2(200 * percentageCompleted, 12);
         }
         else
         {

@@ -302,20 +302,20 @@ public class Camera_controller : MonoBehaviour
             missionReward[i].text = achievementManager.actualAchievement[i].GetReward().ToString();
             missionIcons[i].overrideSprite = Resources.Load<Sprite>("Icons/" + achievementManager.actualAchievement[i].GetAchievementName());
 
-            float actualAmountInt = PlayerPrefs.GetInt(achievementManager.actualAchievement[i].GetPlayerPrefs());
-            float amountRequiredFloat = achievementManager.actualAchievement[i].GetAmountRequired();
+            float actualAmount = PlayerPrefs.GetInt(achievementManager.actualAchievement[i].GetPlayerPrefs());
+            float amountRequired = achievementManager.actualAchievement[i].GetAmountRequired();
             // prendo i valori dal player prefs
             //calcolo quanto ho completato di missione
-            float percentageCompleted = actualAmountInt / amountRequiredFloat;
+            float percentageCompleted = actualAmount / amountRequired;
             if (achievementManager.actualAchievement[i].GetStatus() == "done")
             {
                 percentageCompleted = 1;
                 missionCompleted[i].gameObject.SetActive(true);
-                missionPercentageCompleted[i].text = amountRequiredFloat.ToString() + "-" + amountRequiredFloat.ToString();
+                missionPercentageCompleted[i].text = amountRequired.ToString() + "-" + amountRequired.ToString();
             }
             else
             {
-                missionPercentageCompleted[i].text = actualAmountInt.ToString() + "-" + amountRequiredFloat.ToString();
+                missionPercentageCompleted[i].text = actualAmount.ToString() + "-" + amountRequired.ToString();
                 missionCompleted[i].gameObject.SetActive(false);
             }
 

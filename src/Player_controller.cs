@@ -395,24 +395,24 @@ public class Player_controller : MonoBehaviour
 
     private void ChoseAudioToPlay()
     {
-        int changed = Random.Range(0, 5);
-        if (changed == 0)
+        int randomAudio = Random.Range(0, 5);
+        if (randomAudio == 0)
         {
             audioManager.Play("landOh");
         }
-        else if (changed == 1)
+        else if (randomAudio == 1)
         {
             audioManager.Play("allHands");
         }
-        else if (changed == 2)
+        else if (randomAudio == 2)
         {
             audioManager.Play("weighAnchor");
         }
-        else if (changed == 3)
+        else if (randomAudio == 3)
         {
             audioManager.Play("YoOhOh");
         }
-        else if (changed == 4)
+        else if (randomAudio == 4)
         {
             audioManager.Play("pirateLaugh");
         }
